@@ -137,6 +137,18 @@ public class GameTests : IDisposable {
 	}
 
 	[Fact]
+	public void SwipeIsIgnoredWhileTilesMove() {
+		Lay(". . . 6|. . . .|. . . .|. . . .");
+		foreach (Transform child in board.transform) {
+			child.GetComponent<Number>().scaleSpeed = 0.1f;
+		}
+		Swipe('l');
+		Swipe('d');
+		Frames(50);
+		AssertBoard("6 . . .|. . . .|. . . .|. . . .", 1);
+	}
+
+	[Fact]
 	public void MergeScoresOncePerTargetThenPairAndThirdMake23() {
 		Lay("6 8 9 .|. . . .|. . . .|. . . .");
 		Swipe('l');
