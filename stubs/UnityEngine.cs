@@ -414,7 +414,7 @@ namespace UnityEngine {
 
 	// The host side: the scene and its frames.
 	public static class Engine {
-		public const float step = 0.02f;
+		internal const float step = 0.02f;
 		static int frames;
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<GameObject> toDestroy = new List<GameObject>();
@@ -426,7 +426,7 @@ namespace UnityEngine {
 			public float due;
 		}
 
-		public static float time { get { return frames * step; } }
+		internal static float time { get { return frames * step; } }
 
 		// Destroys all that is in the scene, for a scene to be built anew.
 		public static void NewScene() {
