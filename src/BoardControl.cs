@@ -157,7 +157,7 @@ public class BoardControl : MonoBehaviour {
 	void moveLeft(){
 		bool merged=false;
 		bool haveMoved=false;
-		bool haveExpleded=false;
+		bool haveExploded=false;
 		// Column 0 cannot move left, so the scan starts at column 1 and works towards the right
 		// edge. This lets tiles nearer the left wall settle before tiles behind them look for a
 		// blocker.
@@ -357,7 +357,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x+=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x+=1.4f;
@@ -375,7 +375,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x+=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x+=1.4f;
@@ -407,7 +407,7 @@ public class BoardControl : MonoBehaviour {
 			moving=true;	
 		}
 		//sons
-		if(haveExpleded){
+		if(haveExploded){
 			AudioSource.PlayClipAtPoint(bombSound, transform.position);
 		}else if(merged){
 			AudioSource.PlayClipAtPoint(mergeSound, transform.position);
@@ -419,7 +419,7 @@ public class BoardControl : MonoBehaviour {
 	void moveRight(){
 		bool merged=false;
 		bool haveMoved=false;
-		bool haveExpleded=false;
+		bool haveExploded=false;
 		// This is the mirror of moveLeft. Column 3 is the wall, so the scan starts at column 2 and
 		// works leftwards, and the stopping offset is -1.4 on x.
 		for(int i=2;i>=0;i--){
@@ -592,7 +592,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x-=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x-=1.4f;
@@ -610,7 +610,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x-=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.x-=1.4f;
@@ -634,7 +634,7 @@ public class BoardControl : MonoBehaviour {
 		}
 		
 		//sounds
-		if(haveExpleded){
+		if(haveExploded){
 			AudioSource.PlayClipAtPoint(bombSound,transform.position);
 		}else if(merged){
 			AudioSource.PlayClipAtPoint(mergeSound,transform.position);
@@ -652,7 +652,7 @@ public class BoardControl : MonoBehaviour {
 	void moveUp(){
 		bool merged=false;
 		bool haveMoved=false;
-		bool haveExpleded=false;
+		bool haveExploded=false;
 		for(int i=0;i<=3;i++){
 			// Up means decreasing y, because row 0 is the top row (world y = 2.1). Row 0 cannot
 			// move, so the scan starts at row 1, and a blocked tile stops 1.4 below its blocker.
@@ -825,7 +825,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y-=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y-=1.4f;
@@ -843,7 +843,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y-=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y-=1.4f;
@@ -866,7 +866,7 @@ public class BoardControl : MonoBehaviour {
 			}
 		}
 		//Son
-		if(haveExpleded){
+		if(haveExploded){
 			AudioSource.PlayClipAtPoint(bombSound,transform.position);
 		}else if(merged){
 			AudioSource.PlayClipAtPoint(mergeSound,transform.position);
@@ -881,7 +881,7 @@ public class BoardControl : MonoBehaviour {
 	void moveDown(){
 		bool merged=false;
 		bool haveMoved=false;
-		bool haveExpleded=false;
+		bool haveExploded=false;
 		for(int i=0;i<=3;i++){
 			// Down means increasing y towards row 3. The scan starts at row 2 and works upwards,
 			// and a blocked tile stops 1.4 above its blocker.
@@ -1054,7 +1054,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y+=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y+=1.4f;
@@ -1072,7 +1072,7 @@ public class BoardControl : MonoBehaviour {
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y+=1.4f;
 										cubeToMove.GetComponent<Number>().moveToV(targetMove);
-										haveExpleded=true;
+										haveExploded=true;
 									}else{
 										Vector3 targetMove=matchingCube.GetComponent<Number>().targetPos;
 										targetMove.y+=1.4f;
@@ -1095,7 +1095,7 @@ public class BoardControl : MonoBehaviour {
 			}
 		}
 		//sounds
-		if(haveExpleded){
+		if(haveExploded){
 			AudioSource.PlayClipAtPoint(bombSound,transform.position);
 		}else if(merged){
 			AudioSource.PlayClipAtPoint(mergeSound,transform.position);
