@@ -90,8 +90,8 @@ public class BoardControl : MonoBehaviour {
 			// one move, even if the pointer keeps moving.
 			isDrag=false;
 			//Si on bouge en horizontal
-			bool haveMove=(Mathf.Abs(xdiff)>Mathf.Abs(ydiff));
-			if(haveMove){
+			bool horizontal=(Mathf.Abs(xdiff)>Mathf.Abs(ydiff));
+			if(horizontal){
 				//ves la gauche
 				if(xdiff<0){
 					moveLeft();
