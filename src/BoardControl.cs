@@ -50,16 +50,16 @@ public class BoardControl : MonoBehaviour {
 		// every tile and spawns exactly one new tile, so a new tile never appears while tiles are
 		// still sliding.
 		if(moving){
-			bool found=true;
+			bool allStopped=true;
 			// Every child of this transform must have a Number component, or GetComponent returns
 			// null here.
 			foreach (Transform child in transform) {
 				if(child.gameObject.GetComponent<Number>().move){
-					found=false;
+					allStopped=false;
 					break;
 				}
 			}
-			if(found){
+			if(allStopped){
 				foreach (Transform child in transform) {
 					child.gameObject.GetComponent<Number>().dismiss();
 				}
