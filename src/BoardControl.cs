@@ -1233,9 +1233,9 @@ public class BoardControl : MonoBehaviour {
 					}
 				}
 				// This first draw is always replaced inside the loop.
-				int number=candidates[Random.Range(0,10)];
+				int number=candidates[Random.Range(0,candidates.Length)];
 				while (true){
-					number=candidates[Random.Range(0,10)];
+					number=candidates[Random.Range(0,candidates.Length)];
 					//On limite le nombrer a  4 mangaing
 					if(count7<count6_8_9){
 						number=7;
